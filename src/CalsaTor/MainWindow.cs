@@ -187,7 +187,7 @@ namespace CalsaTor
 			{
 				// The handle is stored as a 32-bit registry value and 0 means no running instance.
 				int hWndInt32 = (int)key.GetValue("CurrentHWnd", 0);
-				return new nint(hWndInt32);
+				return new IntPtr(hWndInt32);
 			}
 		}
 
@@ -235,7 +235,7 @@ namespace CalsaTor
 			}
 
 			// int.MinValue position parameters ask Win32 for the default window placement.
-			nint hWnd = Win32.CreateWindowEx(WSEX.WS_EX_OVERLAPPEDWINDOW, new nint(atom), "MelraZo", WS.WS_OVERLAPPEDWINDOW,
+			nint hWnd = Win32.CreateWindowEx(WSEX.WS_EX_OVERLAPPEDWINDOW, new IntPtr(atom), "MelraZo", WS.WS_OVERLAPPEDWINDOW,
 				int.MinValue, int.MinValue, 1024, 640, IntPtr.Zero, IntPtr.Zero, hInst, IntPtr.Zero);
 
 
@@ -305,7 +305,7 @@ namespace CalsaTor
 				case WM.COMMAND:
 				{
 					// The low word of wParam holds the control ID.
-					int pId = wParam.ToInt32() & 0xffff;
+					int pId = (int)wParam & 0xffff;
 					switch (pId)
 					{
 						case IDB_LOG_PAUSE:
@@ -368,7 +368,7 @@ namespace CalsaTor
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Ixtelin\\MelraZo", true))
 			{
-				key.SetValue("CurrentHWnd", hWnd.ToInt32());
+				key.SetValue("CurrentHWnd", (int)hWnd);
 			}
 		}
 

@@ -1,0 +1,11 @@
+using System;
+
+namespace CalsaTor.Exceptions
+{
+    public class WindowClosedException : InvalidOperationException
+    {
+        public WindowClosedException() : base("The window is closed.")
+        {
+        }
+    }
+}
