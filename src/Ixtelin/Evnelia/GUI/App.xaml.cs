@@ -1,7 +1,6 @@
 using NativeDllVerification;
 using Microsoft.Win32;
 using Ixtelin.Context.Service;
-using Ixtelin.Context.Service.Attributes;
 using Ixtelin.Emily.Common;
 using Ixtelin.GameStore;
 using Ixtelin.Evnelia.Api;
@@ -13,7 +12,6 @@ using Ixtelin.Evnelia.Model.System;
 using Ixtelin.Evnelia.Services;
 using Ixtelin.Evnelia.Services.BigData;
 using Ixtelin.Evnelia.Services.Core;
-using Ixtelin.Evnelia.Services.GameStore;
 using Ixtelin.Evnelia.Services.Interop;
 using Ixtelin.Evnelia.Services.SSO;
 using Ixtelin.Evnelia.Services.System;
@@ -84,6 +82,7 @@ namespace Ixtelin.Evnelia.GUI
 			{
 				BootstrapperService.Install();
 				BootstrapperService.RunNone();
+				App.RefreshUrlRegistry();
 			}
 			catch
 			{
@@ -460,6 +459,7 @@ namespace Ixtelin.Evnelia.GUI
 		private void RegisterMessage()
 		{
 			this.RegisterConfigChangedMessage();
+			this.RegisterLanguageMessage();
 			this.RegisterNativeDllCrashMessage();
 		}
 

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Ixtelin.Evnelia.View.Community
+{
+    public partial class ShareFileBalloonTipView : UserControl
+    {
+        public ShareFileBalloonTipView()
+        {
+            InitializeComponent();
+        }
+    }
+}

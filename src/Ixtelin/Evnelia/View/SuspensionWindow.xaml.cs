@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace Ixtelin.Evnelia.View
+{
+    public partial class SuspensionWindow : Window
+    {
+        public SuspensionWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Ixtelin.Evnelia.Model.System;
+
+namespace Ixtelin.Evnelia.ViewModel.Utilities
+{
+    public class VMUtilitiesNavigation : VMNavigation<UtilitiesNavigationType>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixtelin.Storage
+{
+    public class IxtelinUser
+    {
+        public string Account { get; set; }
+    }
+}

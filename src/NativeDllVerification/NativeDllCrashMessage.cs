@@ -1,0 +1,7 @@
+namespace NativeDllVerification
+{
+    public class NativeDllCrashMessage
+    {
+        public string MinidumpFilePath { get; set; }
+    }
+}
