@@ -41,7 +41,10 @@ namespace Ixtelin.Evnelia.Services
             return Task.Run(() => Save(profile, Path.Combine(UserDirectory, "UserProfile.xml")));
         }
 
-        private static T Read<T>(string path) where T : new()
+        /// <summary>
+        /// The XML file's object; a new one when the file is missing.
+        /// </summary>
+        internal static T Read<T>(string path) where T : new()
         {
             if (!File.Exists(path))
             {

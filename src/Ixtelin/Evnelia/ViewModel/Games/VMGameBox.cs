@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Input;
-using System.Xml.Serialization;
 using Ixtelin.Evnelia.Model.Core;
 using Ixtelin.Evnelia.Model.Games;
 using Ixtelin.Evnelia.Services;
@@ -52,14 +51,7 @@ namespace Ixtelin.Evnelia.ViewModel.Games
         /// </summary>
         public List<Game> GetGames()
         {
-            if (!File.Exists(GamesFilePath))
-            {
-                return new List<Game>();
-            }
-            using (FileStream stream = File.OpenRead(GamesFilePath))
-            {
-                return (List<Game>)new XmlSerializer(typeof(List<Game>)).Deserialize(stream);
-            }
+            return ConfigService.Read<List<Game>>(GamesFilePath);
         }
     }
 }
