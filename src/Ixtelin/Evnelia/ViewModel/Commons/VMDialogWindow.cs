@@ -1,7 +1,9 @@
 using System;
+using System.Windows;
 using System.Windows.Input;
 using Ixtelin.Evnelia.Model.System;
 using Ixtelin.WPF.Library.MVVM;
+using Ixtelin.WPF.Library.MVVM.Threading;
 
 namespace Ixtelin.Evnelia.ViewModel.Commons
 {
@@ -35,6 +37,7 @@ namespace Ixtelin.Evnelia.ViewModel.Commons
         public void Show()
         {
             ViewModelLocator.MainWindowVM.ShowModalWindow(this, true, null);
+            DispatcherHelper.Invoke(() => AppCommands.Show.Execute(null, Application.Current.MainWindow));
         }
 
         private void Close(DialogResult result)
