@@ -1,21 +1,38 @@
 using System;
 using System.Threading.Tasks;
 using Ixtelin.Evnelia.Model.Games;
+using Ixtelin.WPF.Library.MVVM.Messaging;
 
 namespace Ixtelin.Evnelia.Services.Core
 {
     /// <summary>
-    /// The boost state of the PC. A boost is started from the game pages, which this client does
-    /// not hold, so no boost is ever active here and a restore has nothing to resume: it reports
-    /// itself complete at once.
+    /// The boost state of the PC, as the boost and restore messages report it. A restore reports
+    /// itself complete at once and ends the boost.
     /// </summary>
     public class GameBoostService : IGameBoostService
     {
+        private volatile bool _isBoosted;
+
+        public GameBoostService()
+        {
+            Messenger.Default.Register<GameBoostAndRestoreNotifyMessage>(this, msg =>
+            {
+                if (msg.State == BoostOrRestoreState.Boosted)
+                {
+                    _isBoosted = true;
+                }
+                else if (msg.State == BoostOrRestoreState.Restored)
+                {
+                    _isBoosted = false;
+                }
+            });
+        }
+
         public event EventHandler<BoostProgressChangedEventArgs> BoostProgressChanged;
 
         public bool CheckIsBoosted()
         {
-            return false;
+            return _isBoosted;
         }
 
         public bool CheckGameDesktopEnable()
@@ -31,6 +48,7 @@ namespace Ixtelin.Evnelia.Services.Core
                 FreeRAMProgress = 100,
                 SuspendProcessesProgress = 100
             });
+            _isBoosted = false;
             return Task.CompletedTask;
         }
     }
