@@ -77,7 +77,10 @@ namespace Ixtelin.Evnelia.GUI
 		{
 			base.OnStartup(e);
 			this.InitializeComponent();
-			this.CheckCoreConfigFile();
+			if (!this.CheckCoreConfigFile())
+			{
+				return;
+			}
 			try
 			{
 				BootstrapperService.Install();
@@ -607,7 +610,7 @@ namespace Ixtelin.Evnelia.GUI
 			});
 		}
 
-		private void CheckCoreConfigFile()
+		private bool CheckCoreConfigFile()
 		{
 			string message = UtilityHelper.GetStringResources("LoseCoreConfigFileTip");
 			string caption = UtilityHelper.GetStringResources("InformationTitle");
@@ -634,7 +637,7 @@ namespace Ixtelin.Evnelia.GUI
 					}
 				}
 				di = new DirectoryInfo(ConstantResource.ConfigDirectory + "\\opt");
-				files = di.EnumerateFiles("*", SearchOption.TopDirectoryOnly);
+				files = di.Exists ? di.EnumerateFiles("*", SearchOption.TopDirectoryOnly) : Enumerable.Empty<FileInfo>();
 				foreach (FileInfo fi in files)
 				{
 					if (missingNames.Contains(fi.Name))
@@ -646,14 +649,16 @@ namespace Ixtelin.Evnelia.GUI
 				{
 					MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
 					System.Windows.Application.Current.Shutdown();
-					return;
+					return false;
 				}
 			}
 			else
 			{
 				MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
 				System.Windows.Application.Current.Shutdown();
+				return false;
 			}
+			return true;
 		}
 
 		public object this[string propertyName]

@@ -683,26 +683,29 @@ namespace Ixtelin.Evnelia.GUI
 
         #region RegisterShareFileTipNotificationMessage
 
+        private EventHandler _shareFileTipCloseHandler;
         private void RegisterShareFileTipNotificationMessage()
         {
             Messenger.Default.Register<ShareFileTipNotificationMessage>(
                 this, (msg) =>
                 {
                     // The shared view model is reused and its tip content is replaced on every
-                    // message. A new view and a new CloseTip handler are added for each message,
-                    // and each handler closes only its own view.
+                    // message. A new view is made for each message, and its CloseTip handler
+                    // replaces the previous tip's one, so only the shown view is closed.
                     var vm = ViewModelLocator.ShareFileBalloonTipVM;
                     vm.ShareFileTip = msg.ShareFileTip;
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         var tipView = new ShareFileBalloonTipView { DataContext = vm };
-                        vm.CloseTip += (s, e) =>
+                        vm.CloseTip -= _shareFileTipCloseHandler;
+                        _shareFileTipCloseHandler = (s, e) =>
                             {
                                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                                     {
                                         appNotifyIcon.CloseCustomBalloonTip(tipView);
                                     });
                             };
+                        vm.CloseTip += _shareFileTipCloseHandler;
                         // The tip is shown with the scroll animation, and 5000 is passed as the
                         // third argument.
                         appNotifyIcon.ShowCustomBalloonTip(tipView, System.Windows.Controls.Primitives.PopupAnimation.Scroll, 5000);

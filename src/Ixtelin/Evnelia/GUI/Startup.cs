@@ -52,9 +52,7 @@ namespace Ixtelin.Evnelia.GUI
         {
             try
             {
-                // This reads _app before the null check below, so an early second launch throws
-                // into the outer catch and is only logged.
-                if (_app.UserExit)
+                if (_app != null && _app.UserExit)
                 {
                     return;
                 }
