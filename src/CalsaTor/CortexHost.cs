@@ -149,6 +149,8 @@ namespace CalsaTor
         {
             if (IsUIExist())
             {
+                if (_proxySetter.IsStarted)
+                    _proxySetter.Stop();
                 _logger.Info("UI exist.");
                 return;
             }

@@ -439,7 +439,7 @@ namespace CalsaTor
 				// At least half of the current text is removed. With len 28000 and a
 				// 4000-character append, the diff is 2000 and 14000 characters are cut.
 				int cut = Math.Max(len / 2, cutLen); //長すぎるときは半分削除してから操作する
-				Win32.SendMessage(hEdit, WM.EM_SETSEL, IntPtr.Zero, new IntPtr(cut - 1));
+				Win32.SendMessage(hEdit, WM.EM_SETSEL, IntPtr.Zero, new IntPtr(cut));
 				Win32.SendMessage(hEdit, WM.EM_REPLACESEL, IntPtr.Zero, IntPtr.Zero);
 				len = Win32.GetWindowTextLength(hEdit);
 			}
