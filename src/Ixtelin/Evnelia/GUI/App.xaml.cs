@@ -55,21 +55,11 @@ namespace Ixtelin.Evnelia.GUI
 			}
 		}
 
-		public Ixtelin.Evnelia.Model.System.LanguageType CurrentLanguageType
+		public LanguageType CurrentLanguageType
 		{
 			get
 			{
-				Ixtelin.Evnelia.Model.System.LanguageType? languageType = this._languageType;
-				Ixtelin.Evnelia.Model.System.LanguageType result;
-				if (languageType != null)
-				{
-					result = languageType.GetValueOrDefault();
-				}
-				else
-				{
-					result = CultureInfo.InstalledUICulture.ToLanguage();
-				}
-				return result;
+				return this._languageType ?? CultureInfo.InstalledUICulture.ToLanguage();
 			}
 		}
 
@@ -140,11 +130,11 @@ namespace Ixtelin.Evnelia.GUI
 				{
 					await App.StartRestoreAsync();
 				}
-				WindowState lastWindowState = System.Windows.Application.Current.MainWindow.WindowState;
+				WindowState lastWindowState = Application.Current.MainWindow.WindowState;
 				DispatcherHelper.Invoke(delegate()
 				{
-					System.Windows.Application.Current.MainWindow.Hide();
-					(System.Windows.Application.Current.MainWindow as MainWindow).appNotifyIcon.Visible = false;
+					Application.Current.MainWindow.Hide();
+					(Application.Current.MainWindow as MainWindow).appNotifyIcon.Visible = false;
 				});
 				AppConfig config = DataRepository.Default["AppConfig"] as AppConfig;
 				if (config != null)
@@ -191,11 +181,11 @@ namespace Ixtelin.Evnelia.GUI
 				{
 					if (e.InnerException == null)
 					{
-						Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.LogError(e.ToString(), new object[0]);
+						Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.LogError(e.ToString());
 					}
 					else
 					{
-						Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.LogError(e.InnerException.ToString(), new object[0]);
+						Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.LogError(e.InnerException.ToString());
 					}
 				}
 				catch
@@ -259,20 +249,20 @@ namespace Ixtelin.Evnelia.GUI
 		{
 			VMGameBox vm = DataRepository.Default["GameBoxVM"] as VMGameBox;
 			vm.BoostOrRestoreState = BoostOrRestoreState.Restore;
-			VMBoostRestoreProgressTip instance = ViewModelLocator.BoostAndRestoreProgressVM;
-			instance.IsAnimationEnabled = false;
-			instance.BoostStatus = new BoostStatus
+			VMBoostRestoreProgressTip progressVM = ViewModelLocator.BoostAndRestoreProgressVM;
+			progressVM.IsAnimationEnabled = false;
+			progressVM.BoostStatus = new BoostStatus
 			{
 				Status = BoostStatuses.Restoring,
 				MainProgress = 100,
 				FreeRAMProgress = 100,
 				SuspendProcessesProgress = 100
 			};
-			instance.IsAnimationEnabled = true;
+			progressVM.IsAnimationEnabled = true;
 			ViewModelLocator.MainWindowVM.ShowModalWindow(ViewModelLocator.BoostAndRestoreProgressVM, false, null);
 			DispatcherHelper.Invoke(delegate()
 			{
-				AppCommands.Show.Execute(null, System.Windows.Application.Current.MainWindow);
+				AppCommands.Show.Execute(null, Application.Current.MainWindow);
 			});
 			Messenger.Default.Send<GameBoostAndRestoreNotifyMessage>(new GameBoostAndRestoreNotifyMessage(BoostOrRestoreState.Restore, true));
 			IGameBoostService gameBoostService = ServiceLocator.GameBoostService;
@@ -287,10 +277,7 @@ namespace Ixtelin.Evnelia.GUI
 					boostStatus.SuspendProcessesProgress = ((args.TotalSuspendedProcessesCount == 0) ? 0 : (100 - args.SuspendProcessesProgress));
 					boostStatus.FreedRAM = args.FreedRAM;
 					boostStatus.SuspendedProcessesCount = args.SuspendedProcessesCount;
-				}), new object[]
-				{
-					e
-				});
+				}), e);
 			};
 			await gameBoostService.RestoreAsync();
 			await Task.Delay(800);
@@ -307,16 +294,14 @@ namespace Ixtelin.Evnelia.GUI
 			}
 			else
 			{
-				AppConfig appConfig2 = await ConfigService.ReadAppConfigAsync();
-				appConfig = appConfig2;
+				appConfig = await ConfigService.ReadAppConfigAsync();
 			}
 			DataRepository.Default["AppConfig"] = appConfig;
 			UserConfig userConfig = null;
 			ConstantResource.CurrentUserAccount = appConfig.UserAccount;
 			if (appConfig.AutoSignIn && !string.IsNullOrEmpty(appConfig.UserAccount))
 			{
-				UserConfig userConfig2 = await ConfigService.ReadUserConfigAsync();
-				userConfig = userConfig2;
+				userConfig = await ConfigService.ReadUserConfigAsync();
 				DataRepository.Default["UserConfig"] = userConfig;
 				this.UpdateCulture(userConfig.Language);
 			}
@@ -336,7 +321,7 @@ namespace Ixtelin.Evnelia.GUI
 				WindowStartupLocation = WindowStartupLocation.CenterScreen,
 				ShowActivated = true
 			};
-			System.Windows.Application.Current.MainWindow = mainWindow;
+			Application.Current.MainWindow = mainWindow;
 			mainWindow.Show();
 			if (userConfig != null && userConfig.LastWindowState == WindowState.Maximized)
 			{
@@ -410,14 +395,14 @@ namespace Ixtelin.Evnelia.GUI
 		{
 			try
 			{
-				LanguageType languageType = ((IApp)System.Windows.Application.Current).CurrentLanguageType;
+				LanguageType languageType = ((IApp)Application.Current).CurrentLanguageType;
 				string language = (languageType == LanguageType.zh_CHT) ? "zh_CHT" : languageType.ToString();
 				GameStoreClientEx gameStore = new GameStoreClientEx(ServiceLocator.AccountService);
 				await gameStore.SetUserLastLanguage(language);
 			}
-			catch (Exception arg)
+			catch (Exception ex)
 			{
-				UtilityHelper.PrintLog(string.Format("[PutLanguageType] failed.\r\n{0}", arg), null, false);
+				UtilityHelper.PrintLog(string.Format("[PutLanguageType] failed.\r\n{0}", ex), null, false);
 			}
 		}
 
@@ -427,10 +412,10 @@ namespace Ixtelin.Evnelia.GUI
 			{
 				return;
 			}
-			if (System.Windows.Application.Current.Resources.MergedDictionaries.Count > 15)
+			if (Application.Current.Resources.MergedDictionaries.Count > 15)
 			{
-				ResourceDictionary dic = System.Windows.Application.Current.Resources.MergedDictionaries.Last<ResourceDictionary>();
-				System.Windows.Application.Current.Resources.MergedDictionaries.Remove(dic);
+				ResourceDictionary dic = Application.Current.Resources.MergedDictionaries.Last();
+				Application.Current.Resources.MergedDictionaries.Remove(dic);
 			}
 			Uri contentLocation;
 			if (languageType == LanguageType.zh_CHT)
@@ -441,9 +426,9 @@ namespace Ixtelin.Evnelia.GUI
 			{
 				contentLocation = new Uri(string.Format(".\\Resources\\Langs\\LangResource.{0}.xaml", languageType.ToString()), UriKind.Relative);
 			}
-			ResourceDictionary resourceDictionary = System.Windows.Application.LoadComponent(contentLocation) as ResourceDictionary;
-			System.Windows.Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
-			this._languageType = new Ixtelin.Evnelia.Model.System.LanguageType?(languageType);
+			ResourceDictionary resourceDictionary = Application.LoadComponent(contentLocation) as ResourceDictionary;
+			Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+			this._languageType = languageType;
 			IxtelinUpdaterLocalizationService.UpdateLocalizationRegistryKey(languageType);
 			try
 			{
@@ -471,7 +456,7 @@ namespace Ixtelin.Evnelia.GUI
 			Messenger.Default.Register<NotificationMessage<LanguageType>>(this, delegate(NotificationMessage<LanguageType> msg)
 			{
 				this.UpdateCulture(msg.Content);
-				this._languageType = new Ixtelin.Evnelia.Model.System.LanguageType?(msg.Content);
+				this._languageType = msg.Content;
 			});
 		}
 
@@ -511,13 +496,13 @@ namespace Ixtelin.Evnelia.GUI
 						value = value.Replace(source, targetSymbol);
 					}
 				}
-				System.Windows.Application.Current.Resources[key] = value;
+				Application.Current.Resources[key] = value;
 			}
 		}
 
 		private void RegisterNativeDllCrashMessage()
 		{
-			Messenger.Default.Register<NotificationMessage<NativeDllCrashMessage>>(this, new Action<NotificationMessage<NativeDllCrashMessage>>(this.HandleNativeDllCrash));
+			Messenger.Default.Register<NotificationMessage<NativeDllCrashMessage>>(this, this.HandleNativeDllCrash);
 		}
 
 		private void HandleNativeDllCrash(NotificationMessage<NativeDllCrashMessage> msg)
@@ -528,8 +513,8 @@ namespace Ixtelin.Evnelia.GUI
 
 		public void ConfigureLog()
 		{
-			string exeFile = AppDomain.CurrentDomain.RelativeSearchPath ?? AppDomain.CurrentDomain.BaseDirectory;
-			string filePath = Path.Combine(exeFile, "log4net.config");
+			string exeDirectory = AppDomain.CurrentDomain.RelativeSearchPath ?? AppDomain.CurrentDomain.BaseDirectory;
+			string filePath = Path.Combine(exeDirectory, "log4net.config");
 			Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.Configure(filePath);
 			Ixtelin.WPF.Library.Singleton<Log4netLogger>.Instance.CreateLogger("EvneliaLoggerError");
 		}
@@ -540,7 +525,7 @@ namespace Ixtelin.Evnelia.GUI
 			if (this.IsDiskFull(e.Exception))
 			{
 				MessageBox.Show("the disk is already full");
-				System.Windows.Application.Current.Shutdown();
+				Application.Current.Shutdown();
 				return;
 			}
 			if (!this.IsQTPError(e.Exception))
@@ -569,7 +554,7 @@ namespace Ixtelin.Evnelia.GUI
 			if (this.IsDiskFull(ex))
 			{
 				MessageBox.Show("the disk is already full");
-				System.Windows.Application.Current.Shutdown();
+				Application.Current.Shutdown();
 				return;
 			}
 			this.InitExceptionHandleWindow(ex, null);
@@ -648,14 +633,14 @@ namespace Ixtelin.Evnelia.GUI
 				if (missingNames.Count != 0)
 				{
 					MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
-					System.Windows.Application.Current.Shutdown();
+					Application.Current.Shutdown();
 					return false;
 				}
 			}
 			else
 			{
 				MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
-				System.Windows.Application.Current.Shutdown();
+				Application.Current.Shutdown();
 				return false;
 			}
 			return true;
@@ -729,7 +714,7 @@ namespace Ixtelin.Evnelia.GUI
 			}
 			this._contentLoaded = true;
 			Uri resourceLocater = new Uri("/MelraZo;component/app.xaml", UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocater);
+			Application.LoadComponent(this, resourceLocater);
 		}
 
 		[STAThread]
