@@ -358,7 +358,7 @@ namespace CalsaTor
 
 		static void AllowCustomMessage(nint hWnd)
 		{
-			Win32.ChangeWindowMessageFilter(32769u, MSGFLT.ADD);
+			Win32.ChangeWindowMessageFilter((uint)WM.CT_INVOKE_DISPATCH, MSGFLT.ADD);
 			Win32.ChangeWindowMessageFilter(32770u, MSGFLT.ADD);
 			Win32.ChangeWindowMessageFilter(32772u, MSGFLT.ADD);
 			Win32.ChangeWindowMessageFilter(32773u, MSGFLT.ADD);

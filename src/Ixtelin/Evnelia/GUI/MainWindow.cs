@@ -126,14 +126,14 @@ namespace Ixtelin.Evnelia.GUI
             {
                 return;
             };
-            this.AddHandler(Keyboard.GotKeyboardFocusEvent, (RoutedEventHandler)focusControlEH.Invoke, true);
+            this.AddHandler(Keyboard.GotKeyboardFocusEvent, focusControlEH, true);
 
             RoutedEventHandler loseFocusControlEH = (s, e) =>
             {
 
                 return;
             };
-            this.AddHandler(Keyboard.LostKeyboardFocusEvent, (RoutedEventHandler)loseFocusControlEH.Invoke, true);
+            this.AddHandler(Keyboard.LostKeyboardFocusEvent, loseFocusControlEH, true);
         }
 
         #region Private Fields
@@ -385,9 +385,9 @@ namespace Ixtelin.Evnelia.GUI
                     {
                         // While a border drag is held, the matching non-client button-up is not
                         // always delivered, which would leave IsBorderPressed set and the glass
-                        // frame at 0. Posting WM_NCLBUTTONUP (0xA2) ourselves on any client
-                        // button-up runs WndProc's reset path.
-                        PostMessage(_windowHandle, 0xA2 /* WM_NCLBUTTONUP */, 0, 0);
+                        // frame at 0. Posting WM_NCLBUTTONUP ourselves on any client button-up
+                        // runs WndProc's reset path.
+                        PostMessage(_windowHandle, (int)WM_MESSAGES.WM_NCLBUTTONUP, 0, 0);
                     }
                 }
                 catch (Exception exc)
@@ -549,9 +549,8 @@ namespace Ixtelin.Evnelia.GUI
                 {
                     DispatcherHelper.Invoke(() =>
                         {
-                            var msg = e;
                             //如果要显示Tip
-                            if (msg.IsShowTip)
+                            if (e.IsShowTip)
                             {
                                 // The tip is created once, with a fixed height of 75, and reused
                                 // while tips keep coming. Hiding it drops the instance, so the
@@ -1172,7 +1171,7 @@ namespace Ixtelin.Evnelia.GUI
                 if (mod != null)
                 {
                     mod.MaximumViaMainUI();
-                    var ret = await mod.TrySerializeAvroDataToFileAync();
+                    await mod.TrySerializeAvroDataToFileAync();
                 }
             }
             catch (Exception ex)
@@ -1189,7 +1188,7 @@ namespace Ixtelin.Evnelia.GUI
                 if (mod != null)
                 {
                     mod.NormalSizeViaMainUI();
-                    var ret = await mod.TrySerializeAvroDataToFileAync();
+                    await mod.TrySerializeAvroDataToFileAync();
                 }
             }
             catch (Exception ex)
